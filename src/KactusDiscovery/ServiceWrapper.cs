@@ -13,7 +13,7 @@ namespace KactusDiscovery
 
         public ServiceWrapper(string valueA, string valueB)
         {
-            ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None), "net.tcp://" + valueA + ":" + valueB + "/" + typeof(T).Name);
+            ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(), "net.tcp://" + valueA + ":" + valueB + "/" + typeof(T).Name);
             UseKnownTypes(factory.Endpoint.Contract);
             Channel = factory.CreateChannel();
         }

@@ -19,7 +19,7 @@ namespace AppServer
         public static ServiceHost Host(string port)
         {
             ServiceHost host = new ServiceHost(typeof(AppServer));
-            ServiceWrapper<IKNmActenWCF>.UseKnownTypes(host.AddServiceEndpoint(typeof(IKNmActenWCF), new NetTcpBinding(SecurityMode.None), "net.tcp://127.0.0.1:" + port + "/IKNmActenWCF").Contract);
+            ServiceWrapper<IKNmActenWCF>.UseKnownTypes(host.AddServiceEndpoint(typeof(IKNmActenWCF), new NetTcpBinding(), "net.tcp://127.0.0.1:" + port + "/IKNmActenWCF").Contract);
             host.Open();
             return host;
         }
