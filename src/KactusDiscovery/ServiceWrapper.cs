@@ -11,9 +11,9 @@ namespace KactusDiscovery
     {
         public T Channel { get; private set; }
 
-        public ServiceWrapper(string valueA, string valueB)
+        public ServiceWrapper(string host, string port)
         {
-            ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(), "net.tcp://" + valueA + ":" + valueB + "/" + typeof(T).Name);
+            ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(), "net.tcp://" + host + ":" + port + "/" + typeof(T).Name);
             UseKnownTypes(factory.Endpoint.Contract);
             Channel = factory.CreateChannel();
         }
