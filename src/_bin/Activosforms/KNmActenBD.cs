@@ -106,7 +106,7 @@ namespace KNmActenBD
 
         public object AS_DataRequest(String ProviderName, object Data)
         {
-            object[] g_data = new object[] { };
+            object[] g_data;
             if (!(Data is DBNull))
                 g_data = (object[])Data;
             else
@@ -242,9 +242,8 @@ namespace KNmActenBD
             try
             {
                 g_data_in = p_data_in;
-                object[] g_data_inArr = (object[])p_data_in;
                 object[] g_data_outArr;
-                int g_resul = com.ProgramLogin(g_data_inArr, out g_data_outArr, out p_txtError);
+                int g_resul = com.ProgramLogin((object[])p_data_in, out g_data_outArr, out p_txtError);
                 p_data_out = g_data_outArr;
                 return g_resul;
             }
@@ -266,7 +265,7 @@ namespace KNmActenBD
             }
             catch (Exception ex)
             {
-                throw new COMException(ex.Message); ;
+                throw new COMException(ex.Message);
             }
         }
 
@@ -360,9 +359,8 @@ namespace KNmActenBD
         {
             try
             {
-                object[] g_dataArr = (object[])pArrPrograma;
                 object[] g_dataArrOut;
-                com.BuscarPathProgramaArreglo(g_dataArr, pStParams, pStTipUsua, pStCodUsua, out g_dataArrOut);
+                com.BuscarPathProgramaArreglo((object[])pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out g_dataArrOut);
                 pDataOUT = g_dataArrOut;
             }
             catch (FaultException ex)
@@ -387,9 +385,7 @@ namespace KNmActenBD
         {
             try
             {
-                object[] g_dataArr = (object[])pDataIN;
-                int g_intSalida = com.GenerarRMT(g_dataArr);
-                return g_intSalida;
+                return com.GenerarRMT((object[])pDataIN);
             }
             catch (FaultException ex)
             {
@@ -414,8 +410,7 @@ namespace KNmActenBD
         {
             try
             {
-                object[] g_dataArrIn = (object[])pDataIN;
-                com.AsignaEmpresa(g_dataArrIn);
+                com.AsignaEmpresa((object[])pDataIN);
             }
             catch (FaultException ex)
             {
@@ -439,9 +434,8 @@ namespace KNmActenBD
         {
             try
             {
-                object[] g_dataArrIn = (object[])pDataIN;
                 object[] g_dataOutArr;
-                int g_result = com.EjecutarSQL(g_dataArrIn, out g_dataOutArr, out pStError);
+                int g_result = com.EjecutarSQL((object[])pDataIN, out g_dataOutArr, out pStError);
                 pDataOUT = g_dataOutArr;
                 return g_result;
             }
@@ -452,18 +446,16 @@ namespace KNmActenBD
             catch (CommunicationException ex)
             {
                 InicializaServer();
-                object[] g_dataArrIn = (object[])pDataIN;
                 object[] g_dataOutArr;
-                int g_result = com.EjecutarSQL(g_dataArrIn, out g_dataOutArr, out pStError);
+                int g_result = com.EjecutarSQL((object[])pDataIN, out g_dataOutArr, out pStError);
                 pDataOUT = g_dataOutArr;
                 return g_result;
             }
             catch (TimeoutException timeOutEx)
             {
                 InicializaServer();
-                object[] g_dataArrIn = (object[])pDataIN;
                 object[] g_dataOutArr;
-                int g_result = com.EjecutarSQL(g_dataArrIn, out g_dataOutArr, out pStError);
+                int g_result = com.EjecutarSQL((object[])pDataIN, out g_dataOutArr, out pStError);
                 pDataOUT = g_dataOutArr;
                 return g_result;
             }
