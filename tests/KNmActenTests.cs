@@ -12,7 +12,7 @@ public class KNmActenTests : IDisposable
 {
     private readonly string port;
     private ServiceHost host;
-    private readonly KNmActen server = new KNmActen();
+    private readonly KNmActen proxy = new KNmActen();
     private object dataOut, ownerData, parameters;
     private string error;
     private int count;
@@ -24,7 +24,7 @@ public class KNmActenTests : IDisposable
         port = ((IPEndPoint)free.LocalEndpoint).Port.ToString();
         free.Stop();
         host = AppServer.AppServer.Host(port);
-        server.Set_Appserver("127.0.0.1", port);
+        proxy.Set_Appserver("127.0.0.1", port);
     }
 
     public void Dispose()
@@ -34,13 +34,13 @@ public class KNmActenTests : IDisposable
 
     private int Login(string password = "clave")
     {
-        return server.ProgramLogin(new object[] { "ana", password }, out dataOut, out error);
+        return proxy.ProgramLogin(new object[] { "ana", password }, out dataOut, out error);
     }
 
     private string Table(params object[][] rows)
     {
         string provider = "p" + Guid.NewGuid().ToString("N");
-        Assert.Equal(DBNull.Value, server.AS_ApplyUpdates(provider, rows.ToArray<object>(), 0, out count, ref ownerData));
+        Assert.Equal(DBNull.Value, proxy.AS_ApplyUpdates(provider, rows.ToArray<object>(), 0, out count, ref ownerData));
         Assert.Equal(0, count);
         return provider;
     }
@@ -52,7 +52,7 @@ public class KNmActenTests : IDisposable
     }
 
     [Fact]
-    public void Job01_SetAppserverConnectsAndFailsWhereNothingListens()
+    public void SetAppserverConnectsAndFailsWhereNothingListens()
     {
         Assert.Equal(0, Login());
         host.Abort();
@@ -60,7 +60,7 @@ public class KNmActenTests : IDisposable
     }
 
     [Fact]
-    public void Job02_ProgramLogin()
+    public void ProgramLogin()
     {
         Assert.Equal(0, Login());
         Assert.Equal(new object[] { "ana" }, dataOut);
@@ -70,72 +70,72 @@ public class KNmActenTests : IDisposable
     }
 
     [Fact]
-    public void Job03_04_ApplyUpdatesThenGetRecordsWithNullCommandTextAndDBNullParams()
+    public void ApplyUpdatesThenGetRecordsWithNullCommandTextAndDBNullParams()
     {
         Login();
         string provider = Table(new object[] { 1, "uno" }, new object[] { 2, "dos" });
         parameters = DBNull.Value;
-        object records = server.AS_GetRecords(provider, 1, out count, 0, null, ref parameters, ref ownerData);
+        object records = proxy.AS_GetRecords(provider, 1, out count, 0, null, ref parameters, ref ownerData);
         Assert.Equal(new object[] { new object[] { 1, "uno" } }, records);
         Assert.Equal(1, count);
         Assert.Equal("", parameters);
-        Assert.Equal(new object[] { "" }, server.AS_GetParams(provider, ref ownerData));
+        Assert.Equal(new object[] { "" }, proxy.AS_GetParams(provider, ref ownerData));
     }
 
     [Fact]
-    public void Job05_DataRequestSendsDBNullAsEmptyString()
+    public void DataRequestSendsDBNullAsEmptyString()
     {
         Login();
         string provider = Table(new object[] { "", "vacio" }, new object[] { 2, "dos" });
-        Assert.Equal(new object[] { new object[] { 2, "dos" } }, server.AS_DataRequest(provider, new object[] { 2 }));
-        Assert.Equal(new object[] { new object[] { "", "vacio" } }, server.AS_DataRequest(provider, DBNull.Value));
+        Assert.Equal(new object[] { new object[] { 2, "dos" } }, proxy.AS_DataRequest(provider, new object[] { 2 }));
+        Assert.Equal(new object[] { new object[] { "", "vacio" } }, proxy.AS_DataRequest(provider, DBNull.Value));
     }
 
     [Fact]
-    public void Job06_07_08_ProviderNamesParamsAndRowRequest()
+    public void ProviderNamesParamsAndRowRequest()
     {
         Login();
         string provider = Table(new object[] { 1, "uno" }, new object[] { 2, "dos" });
-        Assert.Contains(provider, ((string)server.AS_GetProviderNames()).Split(','));
+        Assert.Contains(provider, ((string)proxy.AS_GetProviderNames()).Split(','));
         parameters = new object[] { "x", 3 };
-        server.AS_GetRecords(provider, -1, out count, 0, "", ref parameters, ref ownerData);
+        proxy.AS_GetRecords(provider, -1, out count, 0, "", ref parameters, ref ownerData);
         Assert.Equal(2, count);
-        Assert.Equal(new object[] { "x", 3 }, server.AS_GetParams(provider, ref ownerData));
-        Assert.Equal(new object[] { 2, "dos" }, server.AS_RowRequest(provider, new object[] { 2 }, 0, ref ownerData));
+        Assert.Equal(new object[] { "x", 3 }, proxy.AS_GetParams(provider, ref ownerData));
+        Assert.Equal(new object[] { 2, "dos" }, proxy.AS_RowRequest(provider, new object[] { 2 }, 0, ref ownerData));
     }
 
     [Fact]
-    public void Job09_18_ExecuteDeletesAndAFaultIsACOMExceptionWithItsText()
+    public void ExecuteDeletesAndAFaultIsACOMExceptionWithItsText()
     {
         Login();
         string provider = Table(new object[] { 1, "uno" });
         parameters = new object[] { "todos" };
-        server.AS_Execute(provider, "DELETE", ref parameters, ref ownerData);
+        proxy.AS_Execute(provider, "DELETE", ref parameters, ref ownerData);
         parameters = DBNull.Value;
-        Assert.Empty((object[])server.AS_GetRecords(provider, -1, out count, 0, null, ref parameters, ref ownerData));
-        Assert.Equal("Unknown command DROP", Assert.Throws<COMException>(() => server.AS_Execute(provider, "DROP", ref parameters, ref ownerData)).Message);
-        Assert.Equal("Unknown provider nada", Assert.Throws<COMException>(() => server.AS_GetRecords("nada", -1, out count, 0, null, ref parameters, ref ownerData)).Message);
+        Assert.Empty((object[])proxy.AS_GetRecords(provider, -1, out count, 0, null, ref parameters, ref ownerData));
+        Assert.Equal("Unknown command DROP", Assert.Throws<COMException>(() => proxy.AS_Execute(provider, "DROP", ref parameters, ref ownerData)).Message);
+        Assert.Equal("Unknown provider nada", Assert.Throws<COMException>(() => proxy.AS_GetRecords("nada", -1, out count, 0, null, ref parameters, ref ownerData)).Message);
     }
 
     [Fact]
-    public void Job10_GenericSendsDBNullAsEmptyString()
+    public void GenericSendsDBNullAsEmptyString()
     {
         Login();
-        Assert.Equal(2, server.Generic(new object[] { "a", 1 }, out dataOut));
+        Assert.Equal(2, proxy.Generic(new object[] { "a", 1 }, out dataOut));
         Assert.Equal(new object[] { "a", 1 }, dataOut);
-        Assert.Equal(1, server.Generic(DBNull.Value, out dataOut));
+        Assert.Equal(1, proxy.Generic(DBNull.Value, out dataOut));
         Assert.Equal(new object[] { "" }, dataOut);
     }
 
     [Fact]
-    public void Job11_BuscarFechaServidor()
+    public void BuscarFechaServidor()
     {
         Login();
-        Assert.InRange(server.BuscarFechaServidor(), DateTime.Now.AddMinutes(-1), DateTime.Now.AddMinutes(1));
+        Assert.InRange(proxy.BuscarFechaServidor(), DateTime.Now.AddMinutes(-1), DateTime.Now.AddMinutes(1));
     }
 
     [Fact]
-    public void Job12_ActualizarSalidas()
+    public void ActualizarSalidas()
     {
         Login();
         TextWriter console = Console.Out;
@@ -143,7 +143,7 @@ public class KNmActenTests : IDisposable
         Console.SetOut(log);
         try
         {
-            server.ActualizarSalidas("NOMINA");
+            proxy.ActualizarSalidas("NOMINA");
         }
         finally
         {
@@ -153,62 +153,62 @@ public class KNmActenTests : IDisposable
     }
 
     [Fact]
-    public void Job13_BuscarPathProgramaArreglo()
+    public void BuscarPathProgramaArreglo()
     {
         Login();
-        server.BuscarPathProgramaArreglo(new object[] { "NOMINA", "ACTIVOS" }, "/p", "A", "ana", out dataOut);
+        proxy.BuscarPathProgramaArreglo(new object[] { "NOMINA", "ACTIVOS" }, "/p", "A", "ana", out dataOut);
         Assert.Equal(new object[] { "NOMINA.exe /p", "ACTIVOS.exe /p" }, dataOut);
     }
 
     [Fact]
-    public void Job14_GenerarRMT()
+    public void GenerarRMT()
     {
         Login();
-        Assert.Equal(3, server.GenerarRMT(new object[] { "r1", "r2", "r3" }));
+        Assert.Equal(3, proxy.GenerarRMT(new object[] { "r1", "r2", "r3" }));
     }
 
     [Fact]
-    public void Job15_16_AsignaEmpresaThenEjecutarSQL()
+    public void AsignaEmpresaThenEjecutarSQL()
     {
         Login();
-        server.AsignaEmpresa(new object[] { "EMP01" });
-        Assert.Equal(0, server.EjecutarSQL(new object[] { "SELECT 1" }, out dataOut, out error));
+        proxy.AsignaEmpresa(new object[] { "EMP01" });
+        Assert.Equal(0, proxy.EjecutarSQL(new object[] { "SELECT 1" }, out dataOut, out error));
         Assert.Equal(new object[] { "SELECT 1", "EMP01" }, dataOut);
-        Assert.Equal(1, server.EjecutarSQL(new object[] { "" }, out dataOut, out error));
+        Assert.Equal(1, proxy.EjecutarSQL(new object[] { "" }, out dataOut, out error));
         Assert.Equal("Empty SQL", error);
     }
 
     [Fact]
-    public void Job17_LostSessionReconnectsLogsInAgainAndRetries()
+    public void LostSessionReconnectsLogsInAgainAndRetries()
     {
         Login();
         string provider = Table(new object[] { 1, "uno" });
         LoseSession();
         parameters = DBNull.Value;
-        Assert.Equal(new object[] { new object[] { 1, "uno" } }, server.AS_GetRecords(provider, -1, out count, 0, null, ref parameters, ref ownerData));
+        Assert.Equal(new object[] { new object[] { 1, "uno" } }, proxy.AS_GetRecords(provider, -1, out count, 0, null, ref parameters, ref ownerData));
         LoseSession();
-        Assert.Equal(0, server.EjecutarSQL(new object[] { "SELECT 2" }, out dataOut, out error));
+        Assert.Equal(0, proxy.EjecutarSQL(new object[] { "SELECT 2" }, out dataOut, out error));
     }
 
     [Fact]
-    public void Job17_RefusedNewLoginIsACOMExceptionWithItsText()
+    public void RefusedNewLoginIsACOMExceptionWithItsText()
     {
         Login();
         Login("");
         LoseSession();
-        Assert.Equal("User and password are required", Assert.Throws<COMException>(() => server.EjecutarSQL(new object[] { "SELECT 3" }, out dataOut, out error)).Message);
+        Assert.Equal("User and password are required", Assert.Throws<COMException>(() => proxy.EjecutarSQL(new object[] { "SELECT 3" }, out dataOut, out error)).Message);
     }
 
     [Fact]
-    public void Job19_DisposeClosesAndAbortsAFaultedChannel()
+    public void DisposeClosesTheChannel()
     {
         Login();
-        server.Dispose();
-        Assert.Throws<COMException>(() => server.GenerarRMT(new object[0]));
-        server.Set_Appserver("127.0.0.1", port);
+        proxy.Dispose();
+        Assert.Throws<COMException>(() => proxy.GenerarRMT(new object[0]));
+        proxy.Set_Appserver("127.0.0.1", port);
         Login();
         LoseSession();
-        Assert.Throws<COMException>(() => server.GenerarRMT(new object[0]));
-        server.Dispose();
+        Assert.Throws<COMException>(() => proxy.GenerarRMT(new object[0]));
+        proxy.Dispose();
     }
 }
